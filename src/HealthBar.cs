@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// Spawns a bar sprite above the object and scales its width by healthDisplay each frame.
+/// </summary>
+public class HealthBar : MonoBehaviour
+{
+    public float healthDisplay;
+    
+    public GameObject healthPrefab;
+    public float sizeMultiplier = 1f;
+    public Vector3 offset = new Vector3(0f, 2f, 0f);
+    private GameObject health;
+    private SpriteRenderer sprite;
+
+    void Awake()
+    {
+        health = Instantiate(healthPrefab, transform.position + offset, new Quaternion(0f, 0f, 0f, 0f));
+        sprite = health.GetComponent<SpriteRenderer>();
+        health.transform.SetParent(transform);
+    }
+
+    void Update()
+    {
+        Vector3 x = sprite.size;
+        // Width is healthDisplay times sizeMultiplier; for example 50 with a multiplier of 0.02
+        // gives 1.
+        x.x = healthDisplay * sizeMultiplier;
+
+        sprite.size = x;
+    }
+}

@@ -1,0 +1,91 @@
+using UnityEngine;
+
+/// <summary>
+/// Restores the saved state of its child doors and objects after a scene loads from a save.
+/// </summary>
+public class ObjectLoader : MonoBehaviour
+{
+    void Start()
+    {
+        // Registers itself each scene, since the manager outlives scene loads.
+        GameManager.control.objectLoader = this;
+        if (GameManager.control.loading)
+        {
+            LoadScene();
+        }
+    }
+
+    public void LoadScene()
+    {
+        // Set false at the start of each entry and true at the end; finding it false means an
+        // earlier entry stopped partway.
+        bool run = true;
+
+        // Doors
+        for (int i = 0; i < GameManager.control.lists.doors.Count; i++)
+        {
+            DoorData danko = GameManager.control.lists.doors[i];
+
+            if (!run)
+            {
+                Debug.LogError("ERROR WHEN LOADING DOOR DATA");
+            }
+            run = false;
+
+            // Door entries address children by saved sibling index, so the children must be in the
+            // same order as when saved.
+            GameObject context = transform.GetChild(danko.index).gameObject;
+
+            context.GetComponent<Door>().open = danko.open;
+
+            if (context.GetComponent<Door>().open == true)
+            {
+                context.GetComponent<Door>().dark.SetActive(false);
+
+                foreach (Collider2D meow in context.GetComponents<Collider2D>())
+                {
+                    meow.enabled = false;
+                }
+
+                context.GetComponent<SpriteRenderer>().sortingLayerName = "Background";
+                // An open door uses sprite 2 of its list, so every door needs at least three
+                // sprites.
+                context.GetComponent<SpriteRenderer>().sprite = context.GetComponent<Door>().sprites[2];
+            }
+
+            context.GetComponent<Door>().locked = danko.locked;
+            context.GetComponent<Door>().disabled = danko.disabled;
+            context.GetComponent<Door>().special = danko.special;
+
+            run = true;
+        }
+        
+        Debug.Log("Loaded Doors");
+
+        // ALTER OBJECTS (notes, 1 time pickups, etc.)
+        for (int i = 0; i < GameManager.control.lists.objects.Count; i++)
+        {
+            ObjectData data = GameManager.control.lists.objects[i];
+
+            if (!run)
+            {
+                Debug.LogError("ERROR WHEN LOADING OBJECT DATA");
+            }
+            run = false;
+
+            // Only objects that existed in the scene are moved; instantiated ones have no matching
+            // child.
+            if (data.instantiated == false)
+            {
+                GameObject context = transform.GetChild(data.index).gameObject;
+
+                context.transform.position = new Vector3(data.posX, data.posY, data.posZ);
+                context.transform.rotation = new Quaternion(data.rotX, data.rotY, data.rotZ, data.rotW);
+            }
+
+            run = true;
+        }
+
+        Debug.Log("Loaded Other Objects");
+    }
+}
