@@ -109,7 +109,7 @@ namespace UnityEngine
             pressed.Clear();
             realTime += step;
             Time.time += step * Time.timeScale;
-            foreach (GameObject o in doomed.ToList())
+            foreach (GameObject o in doomed)
             {
                 o.Kill();
             }
@@ -121,17 +121,9 @@ namespace UnityEngine
         /// </summary>
         public static void Load(int index)
         {
-            foreach (GameObject o in objects.ToList())
+            foreach (GameObject o in objects.Where(o => !o.Kept).ToList())
             {
-                Transform root = o.transform;
-                while (root.parent != null)
-                {
-                    root = root.parent;
-                }
-                if (!root.gameObject.kept)
-                {
-                    o.Kill();
-                }
+                o.Kill();
             }
             scene = index;
             building = true;

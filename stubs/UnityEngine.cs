@@ -106,6 +106,8 @@ namespace UnityEngine
 
         internal bool Doomed => dying || transform.parent != null && transform.parent.gameObject.Doomed;
 
+        internal bool Kept => kept || transform.parent != null && transform.parent.gameObject.Kept;
+
         public void SetActive(bool value)
         {
             active = value;
