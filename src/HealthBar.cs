@@ -15,7 +15,7 @@ public class HealthBar : MonoBehaviour
 
     void Awake()
     {
-        health = Instantiate(healthPrefab, transform.position + offset, new Quaternion(0f, 0f, 0f, 0f));
+        health = Instantiate(healthPrefab, transform.position + offset, Quaternion.identity);
         sprite = health.GetComponent<SpriteRenderer>();
         health.transform.SetParent(transform);
     }

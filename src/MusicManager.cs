@@ -59,7 +59,7 @@ public class MusicManager : MonoBehaviour
     IEnumerator Song()
     {
         //the amount of time this song lasts
-        yield return new WaitForSeconds(audioSource.clip.length);
+        yield return new WaitForSecondsRealtime(audioSource.clip.length);
 
         ChooseSong();
     }

@@ -28,6 +28,8 @@ public class JobTests
     {
         GameManager.control.keys = 3;
         GameManager.control.health = 5;
+        GameManager.control.reputation = 7;
+        GameManager.control.ammoInClip = 6;
         Slider bar = Find("Loading Bar").GetComponent<Slider>();
         List<float> shown = new List<float>();
         GameManager.control.New();
@@ -39,7 +41,7 @@ public class JobTests
         Assert.Equal("LEVEL 1", Scene);
         Assert.Contains(shown, v => v > 0 && v < 1);
         Assert.Equal(1, bar.value);
-        Assert.Equal((0, 100), (GameManager.control.keys, GameManager.control.health));
+        Assert.Equal((0, 100, 0, 0), (GameManager.control.keys, GameManager.control.health, GameManager.control.reputation, GameManager.control.ammoInClip));
     }
 
     [Fact]
