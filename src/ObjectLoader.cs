@@ -24,7 +24,7 @@ public class ObjectLoader : MonoBehaviour
         // Doors
         for (int i = 0; i < GameManager.control.lists.doors.Count; i++)
         {
-            DoorData danko = GameManager.control.lists.doors[i];
+            DoorData data = GameManager.control.lists.doors[i];
 
             if (!run)
             {
@@ -34,35 +34,35 @@ public class ObjectLoader : MonoBehaviour
 
             // Door entries address children by saved sibling index, so the children must be in the
             // same order as when saved.
-            GameObject context = transform.GetChild(danko.index).gameObject;
+            GameObject door = transform.GetChild(data.index).gameObject;
 
-            context.GetComponent<Door>().open = danko.open;
+            door.GetComponent<Door>().open = data.open;
 
-            if (context.GetComponent<Door>().open == true)
+            if (door.GetComponent<Door>().open == true)
             {
-                context.GetComponent<Door>().dark.SetActive(false);
+                door.GetComponent<Door>().dark.SetActive(false);
 
-                foreach (Collider2D meow in context.GetComponents<Collider2D>())
+                foreach (Collider2D collider in door.GetComponents<Collider2D>())
                 {
-                    meow.enabled = false;
+                    collider.enabled = false;
                 }
 
-                context.GetComponent<SpriteRenderer>().sortingLayerName = "Background";
+                door.GetComponent<SpriteRenderer>().sortingLayerName = "Background";
                 // An open door uses sprite 2 of its list, so every door needs at least three
                 // sprites.
-                context.GetComponent<SpriteRenderer>().sprite = context.GetComponent<Door>().sprites[2];
+                door.GetComponent<SpriteRenderer>().sprite = door.GetComponent<Door>().sprites[2];
             }
 
-            context.GetComponent<Door>().locked = danko.locked;
-            context.GetComponent<Door>().disabled = danko.disabled;
-            context.GetComponent<Door>().special = danko.special;
+            door.GetComponent<Door>().locked = data.locked;
+            door.GetComponent<Door>().disabled = data.disabled;
+            door.GetComponent<Door>().special = data.special;
 
             run = true;
         }
         
         Debug.Log("Loaded Doors");
 
-        // ALTER OBJECTS (notes, 1 time pickups, etc.)
+        // OTHER OBJECTS (notes, 1 time pickups, etc.)
         for (int i = 0; i < GameManager.control.lists.objects.Count; i++)
         {
             ObjectData data = GameManager.control.lists.objects[i];
@@ -77,10 +77,10 @@ public class ObjectLoader : MonoBehaviour
             // child.
             if (data.instantiated == false)
             {
-                GameObject context = transform.GetChild(data.index).gameObject;
+                GameObject child = transform.GetChild(data.index).gameObject;
 
-                context.transform.position = new Vector3(data.posX, data.posY, data.posZ);
-                context.transform.rotation = new Quaternion(data.rotX, data.rotY, data.rotZ, data.rotW);
+                child.transform.position = new Vector3(data.posX, data.posY, data.posZ);
+                child.transform.rotation = new Quaternion(data.rotX, data.rotY, data.rotZ, data.rotW);
             }
 
             run = true;
