@@ -409,14 +409,8 @@ public class GameManager : MonoBehaviour
         // CREATE THE SAVE FILE
         string path = Application.persistentDataPath + "/Save.ken";
 
-        ObjectList data = new ObjectList();
-        // This makes data the same instance as lists, so the new ObjectList above is discarded and
-        // nothing is copied.
-        data = lists;
-
-
         // SAVE THE FILE
-        File.WriteAllText(path, JsonUtility.ToJson(data));
+        File.WriteAllText(path, JsonUtility.ToJson(lists));
 
         Debug.Log("Finished Saving Data");
     }
