@@ -10,23 +10,23 @@ public class HealthBar : MonoBehaviour
     public GameObject healthPrefab;
     public float sizeMultiplier = 1f;
     public Vector3 offset = new Vector3(0f, 2f, 0f);
-    private GameObject health;
+    private GameObject bar;
     private SpriteRenderer sprite;
 
     void Awake()
     {
-        health = Instantiate(healthPrefab, transform.position + offset, Quaternion.identity);
-        sprite = health.GetComponent<SpriteRenderer>();
-        health.transform.SetParent(transform);
+        bar = Instantiate(healthPrefab, transform.position + offset, Quaternion.identity);
+        sprite = bar.GetComponent<SpriteRenderer>();
+        bar.transform.SetParent(transform);
     }
 
     void Update()
     {
-        Vector3 x = sprite.size;
+        Vector3 size = sprite.size;
         // Width is healthDisplay times sizeMultiplier; for example 50 with a multiplier of 0.02
         // gives 1.
-        x.x = healthDisplay * sizeMultiplier;
+        size.x = healthDisplay * sizeMultiplier;
 
-        sprite.size = x;
+        sprite.size = size;
     }
 }
